@@ -105,6 +105,8 @@ namespace WebServiceGenericTool {
             this.treeMainTree.HideSelection = false;     
 
             this.treeMainTree.BeforeCheck += new System.Windows.Forms.TreeViewCancelEventHandler(this.treeMainTree_BeforeCheck);
+            // The edit box is added first, so it lies over the tree.
+            this.tabDataTab.Controls.Add(this.inputTextBox);
             this.tabDataTab.Controls.Add(this.treeMainTree);
             this.tabDataTab.Location = new System.Drawing.Point(4, 22);
             this.tabDataTab.Name = "tabDataTab";

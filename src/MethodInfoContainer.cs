@@ -20,5 +20,16 @@ namespace WebServiceGenericTool {
             this.serviceObj = serviceObj;
             this.methodInfo = methodInfo;
         }
+
+        /// <summary>
+        /// Calls the method on the proxy; a parameter that is not active is passed as null.
+        /// </summary>
+        public object invoke() {
+            object[] values = new object[methodParams.Length];
+            for(int i = 0; i < methodParams.Length; i++) {
+                values[i] = methodParamValues[i].Active ? methodParamValues[i].Value : null;
+            }
+            return methodInfo.Invoke(serviceObj, values);
+        }
     }
 }

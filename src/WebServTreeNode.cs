@@ -397,15 +397,24 @@ namespace WebServiceGenericTool
             object newObjVal = Helper.invokeConstructor(ArrayObject.GetType().GetElementType());
             newNode.ArrayObject =
                 newArr;
-            newNode.ArrayIndex = ArrayIndex + 1;
+            // The new element takes the new last slot, whichever element was cloned.
+            newNode.ArrayIndex = ArrayObject.Length;
             newNode.Value = newObjVal;
-            // This node and its parent array node switch to the new array. The parent's setter
-            // writes it into its property while the parent is checked.
+            // This node, its sibling elements and their parent array node switch to the new array.
+            // The parent's setter writes it into its property while the parent is checked.
+            Array oldArr = ArrayObject;
             ArrayObject = newArr;
 
             WebServTreeNode parent = Parent as WebServTreeNode;
             if (parent != null)
             {
+                foreach (WebServTreeNode sibling in parent.Nodes)
+                {
+                    if (sibling.ArrayObject == oldArr)
+                    {
+                        sibling.ArrayObject = newArr;
+                    }
+                }
                 parent.Value = newArr;
             }
 
