@@ -32,6 +32,9 @@ namespace WebServiceGenericTool
             this.containerForm = containerForm;
             SplitContainer splitContainer = new SplitContainer();
             splitContainer.Dock = DockStyle.Fill;
+            // The operation list keeps its width when the window is resized.
+            splitContainer.FixedPanel = FixedPanel.Panel1;
+            splitContainer.Size = new Size(800, 500);
             splitContainer.SplitterDistance = 180;
 
             this.listBoxMethodNames = new ListBox();

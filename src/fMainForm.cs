@@ -13,7 +13,7 @@ namespace WebServiceGenericTool
     public class fMainForm : Form
     {
         public ToolStrip toolStripMain;
-        public ToolStripTextBox toolStripTextBoxAddress;
+        public ToolStripComboBox toolStripComboBoxAddress;
         public ToolStripButton toolStripButtonLoad;
         public ToolStripButton toolStripButtonNew;
         public ToolStripButton toolStripButtonInvoke;
@@ -37,18 +37,20 @@ namespace WebServiceGenericTool
             this.Text = "Web Service Generic Tool";
             this.Size = new Size(900, 650);
 
-            this.toolStripTextBoxAddress = new ToolStripTextBox();
-            this.toolStripTextBoxAddress.Name = "toolStripTextBoxAddress";
-            this.toolStripTextBoxAddress.Size = new Size(400, 25);
-            this.toolStripTextBoxAddress.Text = Properties.Settings.Default.TheService;
+            // A combo box, since Mono lays a tool strip text box out with no width.
+            this.toolStripComboBoxAddress = new ToolStripComboBox();
+            this.toolStripComboBoxAddress.Name = "toolStripComboBoxAddress";
+            this.toolStripComboBoxAddress.Width = 400;
+            this.toolStripComboBoxAddress.Text = Properties.Settings.Default.TheService;
             this.toolStripButtonLoad = new ToolStripButton("Load", Properties.Resources.page_right, this.toolStripButtonLoad_Click);
             this.toolStripButtonNew = new ToolStripButton("New", Properties.Resources.New32, this.toolStripButtonNew_Click);
             this.toolStripButtonInvoke = new ToolStripButton("Invoke", Properties.Resources.page_next, this.toolStripButtonInvoke_Click);
             this.toolStripButtonInvoke.Enabled = false;
             this.toolStripButtonCopyNode = new ToolStripButton("Copy Node", Properties.Resources.page_tag_blue, this.toolStripButtonCopyNode_Click);
             this.toolStripButtonCopyNode.Enabled = false;
-            this.toolStripMain = new ToolStrip(new ToolStripItem[] {
-                new ToolStripLabel("Service (WSDL URL or file):"), this.toolStripTextBoxAddress,
+            this.toolStripMain = new ToolStrip();
+            this.toolStripMain.Items.AddRange(new ToolStripItem[] {
+                new ToolStripLabel("Service (WSDL URL or file):"), this.toolStripComboBoxAddress,
                 this.toolStripButtonLoad, this.toolStripButtonNew, new ToolStripSeparator(),
                 this.toolStripButtonInvoke, this.toolStripButtonCopyNode });
 
@@ -187,7 +189,7 @@ namespace WebServiceGenericTool
         {
             if (selectedServiceTab != null)
             {
-                selectedServiceTab.loadWSDL(this.toolStripTextBoxAddress.Text.Trim());
+                selectedServiceTab.loadWSDL(this.toolStripComboBoxAddress.Text.Trim());
                 refreshInvokeButton();
             }
         }

@@ -20,7 +20,7 @@ namespace WebServiceGenericTool.Tests
             Assert.Equal(new[] { "Add", "Apply", "Split", "Total" },
                 tab.uiContainer.listBoxMethodNames.Items.Cast<object>().Select(i => i.ToString()).OrderBy(n => n));
             // The address is kept for the next start.
-            Assert.Equal(TestSupport.SampleWsdl, new fMainForm().toolStripTextBoxAddress.Text);
+            Assert.Equal(TestSupport.SampleWsdl, new fMainForm().toolStripComboBoxAddress.Text);
 
             form.toolStripButtonNew.PerformClick();
             Assert.Equal(3, form.tabControlMain.TabPages.Count);
@@ -38,7 +38,7 @@ namespace WebServiceGenericTool.Tests
             Assert.NotNull(message);
             Assert.Equal("SampleService", tab.Text);
             Assert.Equal(4, tab.uiContainer.listBoxMethodNames.Items.Count);
-            Assert.Equal(TestSupport.SampleWsdl, new fMainForm().toolStripTextBoxAddress.Text);
+            Assert.Equal(TestSupport.SampleWsdl, new fMainForm().toolStripComboBoxAddress.Text);
         }
     }
 }

@@ -29,7 +29,7 @@ namespace WebServiceGenericTool.Tests
 
         public static WebServTabPage load(fMainForm form, string address)
         {
-            form.toolStripTextBoxAddress.Text = address;
+            form.toolStripComboBoxAddress.Text = address;
             form.toolStripButtonLoad.PerformClick();
             return (WebServTabPage)form.tabControlMain.SelectedTab;
         }
