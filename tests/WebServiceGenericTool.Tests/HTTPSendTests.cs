@@ -1,0 +1,58 @@
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using WebServiceGenericTool;
+using Xunit;
+
+namespace WebServiceGenericTool.Tests
+{
+    public class HTTPSendTests
+    {
+        /// <summary>
+        /// Invokes Add with 3 and 5, which puts that call into the HTTP tab, and shows that tab.
+        /// </summary>
+        private static fMainForm invokeAdd()
+        {
+            fMainForm form = TestSupport.startForm();
+            ListMethodInfo add = TestSupport.selectMethod(TestSupport.load(form, TestSupport.SampleWsdl), "Add");
+            TestSupport.setValue(add, TestSupport.node(add, "a"), "3");
+            TestSupport.setValue(add, TestSupport.node(add, "b"), "5");
+            form.toolStripButtonInvoke.PerformClick();
+            form.tabControlMain.SelectedTab = form.tabHTTP;
+            return form;
+        }
+
+        [Fact]
+        public void sendPostsTheEditedRequestAndShowsTheReply()
+        {
+            fMainForm form = invokeAdd();
+            form.txtHTTPBody.Text = form.txtHTTPBody.Text.Replace("<a>3</a>", "<a>30</a>");
+
+            form.btnHTTPSend.PerformClick();
+
+            Assert.Contains("Content-Type", form.txtHTTPOutput.Text);
+            Assert.Contains("<AddResult>35</AddResult>", form.txtHTTPOutput.Text);
+            TreeNode envelope = form.treeHTTPOutput.Nodes[0];
+            Assert.Equal("Envelope", envelope.Text);
+            Assert.Contains("AddResult : 35", flatten(envelope.Nodes).Select(n => n.Text));
+        }
+
+        [Fact]
+        public void aCodePageThatDoesNotExistSendsNothing()
+        {
+            fMainForm form = invokeAdd();
+            form.numHTTPCodePage.Value = 1;
+
+            string message = TestSupport.catchMessage(() => form.btnHTTPSend.PerformClick());
+
+            Assert.NotNull(message);
+            Assert.Equal("", form.txtHTTPOutput.Text);
+            Assert.Empty(form.treeHTTPOutput.Nodes);
+        }
+
+        private static TreeNode[] flatten(TreeNodeCollection nodes)
+        {
+            return nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(flatten(n.Nodes))).ToArray();
+        }
+    }
+}
