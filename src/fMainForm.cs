@@ -40,7 +40,7 @@ namespace WebServiceGenericTool
             // A combo box, since Mono lays a tool strip text box out with no width.
             this.toolStripComboBoxAddress = new ToolStripComboBox();
             this.toolStripComboBoxAddress.Name = "toolStripComboBoxAddress";
-            this.toolStripComboBoxAddress.Width = 400;
+            this.toolStripComboBoxAddress.Width = 300;
             this.toolStripComboBoxAddress.Text = Properties.Settings.Default.TheService;
             this.toolStripButtonLoad = new ToolStripButton("Load", Properties.Resources.page_right, this.toolStripButtonLoad_Click);
             this.toolStripButtonNew = new ToolStripButton("New", Properties.Resources.New32, this.toolStripButtonNew_Click);
@@ -97,7 +97,7 @@ namespace WebServiceGenericTool
             TableLayoutPanel table = new TableLayoutPanel();
             table.Dock = DockStyle.Fill;
             table.ColumnCount = 2;
-            table.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 110));
+            table.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 150));
             table.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100));
             addHTTPRow(table, "URL", this.txtHTTPUrl, SizeType.Absolute, 26);
             addHTTPRow(table, "Content type", this.txtHTTPContentType, SizeType.Absolute, 26);
@@ -107,6 +107,8 @@ namespace WebServiceGenericTool
             addHTTPRow(table, "Body", this.txtHTTPBody, SizeType.Percent, 50);
             addHTTPRow(table, "", this.btnHTTPSend, SizeType.Absolute, 30);
             SplitContainer output = new SplitContainer();
+            output.Size = new Size(700, 200);
+            output.SplitterDistance = 420;
             output.Panel1.Controls.Add(this.txtHTTPOutput);
             output.Panel2.Controls.Add(this.treeHTTPOutput);
             this.txtHTTPOutput.Dock = DockStyle.Fill;
