@@ -14,7 +14,7 @@ namespace WebServiceGenericTool.Tests
         private static fMainForm invokeAdd()
         {
             fMainForm form = TestSupport.startForm();
-            ListMethodInfo add = TestSupport.selectMethod(TestSupport.load(form, TestSupport.SampleWsdl), "Add");
+            ListMethodInfo add = TestSupport.selectSampleMethod(form, "Add");
             TestSupport.setValue(add, TestSupport.node(add, "a"), "3");
             TestSupport.setValue(add, TestSupport.node(add, "b"), "5");
             form.toolStripButtonInvoke.PerformClick();

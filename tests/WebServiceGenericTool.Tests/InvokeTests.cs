@@ -9,16 +9,11 @@ namespace WebServiceGenericTool.Tests
 {
     public class InvokeTests
     {
-        private static ListMethodInfo select(fMainForm form, string method)
-        {
-            return TestSupport.selectMethod(TestSupport.load(form, TestSupport.SampleWsdl), method);
-        }
-
         [Fact]
         public void addReturnsTheSumAndTracesTheCall()
         {
             fMainForm form = TestSupport.startForm();
-            ListMethodInfo add = select(form, "Add");
+            ListMethodInfo add = TestSupport.selectSampleMethod(form, "Add");
             TestSupport.setValue(add, TestSupport.node(add, "a"), "3");
             TestSupport.setValue(add, TestSupport.node(add, "b"), "5");
 
@@ -37,7 +32,7 @@ namespace WebServiceGenericTool.Tests
         public void totalSumsTheQtyOfTheCheckedItems()
         {
             fMainForm form = TestSupport.startForm();
-            ListMethodInfo total = select(form, "Total");
+            ListMethodInfo total = TestSupport.selectSampleMethod(form, "Total");
             WebServTreeNode items = TestSupport.node(total, "items");
             TestSupport.setValue(total, TestSupport.node(total, "items", "Item", "Qty"), "4");
             TestSupport.userCheck(total, (WebServTreeNode)items.Nodes[0]);
@@ -56,7 +51,7 @@ namespace WebServiceGenericTool.Tests
         public void splitReturnsAnArrayOfItems()
         {
             fMainForm form = TestSupport.startForm();
-            ListMethodInfo split = select(form, "Split");
+            ListMethodInfo split = TestSupport.selectSampleMethod(form, "Split");
             WebServTreeNode names = TestSupport.node(split, "names");
             TestSupport.setValue(split, names, "ab,cde");
             TestSupport.userCheck(split, names);
@@ -73,7 +68,7 @@ namespace WebServiceGenericTool.Tests
         public void aServiceThatIsDownIsReported()
         {
             fMainForm form = TestSupport.startForm();
-            ListMethodInfo add = select(form, "Add");
+            ListMethodInfo add = TestSupport.selectSampleMethod(form, "Add");
             TestSupport.setValue(add, TestSupport.node(add, "Url"), "http://127.0.0.1:9/SampleService.asmx");
 
             string message = TestSupport.catchMessage(() => form.toolStripButtonInvoke.PerformClick());

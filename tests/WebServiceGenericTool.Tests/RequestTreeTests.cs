@@ -9,16 +9,11 @@ namespace WebServiceGenericTool.Tests
 {
     public class RequestTreeTests
     {
-        private static ListMethodInfo select(fMainForm form, string method)
-        {
-            return TestSupport.selectMethod(TestSupport.load(form, TestSupport.SampleWsdl), method);
-        }
-
         [Fact]
         public void selectingTotalParsesItsParametersAndTheProxyProperties()
         {
             fMainForm form = TestSupport.startForm();
-            ListMethodInfo total = select(form, "Total");
+            ListMethodInfo total = TestSupport.selectSampleMethod(form, "Total");
 
             Assert.True(total.Parsed);
             Assert.True(form.toolStripButtonInvoke.Enabled);
@@ -47,7 +42,7 @@ namespace WebServiceGenericTool.Tests
         public void aTypedValueIsConvertedAndAWrongFormatIsRefused()
         {
             fMainForm form = TestSupport.startForm();
-            ListMethodInfo add = select(form, "Add");
+            ListMethodInfo add = TestSupport.selectSampleMethod(form, "Add");
             WebServTreeNode a = TestSupport.node(add, "a");
 
             TestSupport.setValue(add, a, "7");
@@ -64,7 +59,7 @@ namespace WebServiceGenericTool.Tests
         public void anEnumParameterOffersItsNames()
         {
             fMainForm form = TestSupport.startForm();
-            ListMethodInfo apply = select(form, "Apply");
+            ListMethodInfo apply = TestSupport.selectSampleMethod(form, "Apply");
 
             apply.treeMainTree.SelectedNode = TestSupport.node(apply, "op");
 
@@ -76,7 +71,7 @@ namespace WebServiceGenericTool.Tests
         public void checkingANodeFillsTheRequestAndUncheckingTakesItOut()
         {
             fMainForm form = TestSupport.startForm();
-            ListMethodInfo total = select(form, "Total");
+            ListMethodInfo total = TestSupport.selectSampleMethod(form, "Total");
             WebServTreeNode item = TestSupport.node(total, "items", "Item");
             WebServTreeNode name = TestSupport.node(total, "items", "Item", "Name");
             TestSupport.setValue(total, name, "pen");
@@ -100,10 +95,10 @@ namespace WebServiceGenericTool.Tests
         }
 
         [Fact]
-        public void copyNodeAddsASecondArrayElement()
+        public void copyNodeAddsArrayElementsEachInItsOwnSlot()
         {
             fMainForm form = TestSupport.startForm();
-            ListMethodInfo total = select(form, "Total");
+            ListMethodInfo total = TestSupport.selectSampleMethod(form, "Total");
             WebServTreeNode items = TestSupport.node(total, "items");
 
             total.treeMainTree.SelectedNode = TestSupport.node(total, "items", "Item", "Name");
@@ -117,6 +112,13 @@ namespace WebServiceGenericTool.Tests
             Assert.Equal(new[] { "Name", "Qty" },
                 items.Nodes[1].Nodes.Cast<WebServTreeNode>().Select(n => n.NodeTitle));
             Assert.Equal(2, ((Array)total.methodParamValues[0].Value).Length);
+
+            // Copying the first element again gives each element its own slot of one array.
+            total.treeMainTree.SelectedNode = items.Nodes[0];
+            form.toolStripButtonCopyNode.PerformClick();
+            WebServTreeNode[] elements = items.Nodes.Cast<WebServTreeNode>().ToArray();
+            Assert.Equal(new[] { 0, 1, 2 }, elements.Select(n => n.ArrayIndex));
+            Assert.All(elements, n => Assert.Same(total.methodParamValues[0].Value, n.ArrayObject));
         }
     }
 }

@@ -48,6 +48,14 @@ namespace WebServiceGenericTool.Tests
         }
 
         /// <summary>
+        /// Loads the sample service into the selected tab and selects the operation.
+        /// </summary>
+        public static ListMethodInfo selectSampleMethod(fMainForm form, string name)
+        {
+            return selectMethod(load(form, SampleWsdl), name);
+        }
+
+        /// <summary>
         /// The node reached through the titles given, from the tree's top.
         /// </summary>
         public static WebServTreeNode node(ListMethodInfo item, params string[] titles)
