@@ -39,23 +39,18 @@ namespace WebServiceGenericTool
             {
                 return value;
             }
-            Type targetType = Nullable.GetUnderlyingType(type) ?? type;
-            if (targetType != type && value.ToString() == "")
-            {
-                return null;
-            }
-            if (targetType.IsEnum)
+            if (type.IsEnum)
             {
                 try
                 {
-                    return Enum.Parse(targetType, value.ToString().Trim());
+                    return Enum.Parse(type, value.ToString().Trim());
                 }
                 catch (ArgumentException)
                 {
                     throw new FormatException();
                 }
             }
-            return Convert.ChangeType(value, targetType);
+            return Convert.ChangeType(value, type);
         }
 
         /// <summary>

@@ -70,7 +70,6 @@ namespace WebServiceGenericTool
 
         public static bool isSimpleType(Type type)
         {
-            type = Nullable.GetUnderlyingType(type) ?? type;
             return type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(decimal)
                 || type == typeof(DateTime);
         }

@@ -54,10 +54,15 @@ namespace WebServiceGenericTool.Tests
             ListMethodInfo split = TestSupport.selectSampleMethod(form, "Split");
             WebServTreeNode names = TestSupport.node(split, "names");
             TestSupport.setValue(split, names, "ab,cde");
-            TestSupport.userCheck(split, names);
 
+            // While unchecked the parameter is passed as null.
+            form.toolStripButtonInvoke.PerformClick();
+            Assert.Empty(split.treeDataOutputTree.Nodes[0].Nodes);
+
+            TestSupport.userCheck(split, names);
             form.toolStripButtonInvoke.PerformClick();
 
+            Assert.Single(split.treeDataOutputTree.Nodes);
             TreeNode result = split.treeDataOutputTree.Nodes[0];
             Assert.Equal("Array", result.ImageKey);
             Assert.Equal(new[] { "Name : ab", "Qty : 2", "Name : cde", "Qty : 3" },
