@@ -11,13 +11,10 @@ namespace WebServiceGenericTool.Tests
         /// <summary>
         /// Invokes Add with 3 and 5, which puts that call into the HTTP tab, and shows that tab.
         /// </summary>
-        private static fMainForm invokeAdd()
+        private static fMainForm invokeAddAndShowHTTPTab()
         {
             fMainForm form = TestSupport.startForm();
-            ListMethodInfo add = TestSupport.selectSampleMethod(form, "Add");
-            TestSupport.setValue(add, TestSupport.node(add, "a"), "3");
-            TestSupport.setValue(add, TestSupport.node(add, "b"), "5");
-            form.toolStripButtonInvoke.PerformClick();
+            TestSupport.invokeAdd(form);
             form.tabControlMain.SelectedTab = form.tabHTTP;
             return form;
         }
@@ -25,7 +22,7 @@ namespace WebServiceGenericTool.Tests
         [Fact]
         public void sendPostsTheEditedRequestAndShowsTheReply()
         {
-            fMainForm form = invokeAdd();
+            fMainForm form = invokeAddAndShowHTTPTab();
             form.txtHTTPBody.Text = form.txtHTTPBody.Text.Replace("<a>3</a>", "<a>30</a>");
 
             form.btnHTTPSend.PerformClick();
@@ -40,7 +37,7 @@ namespace WebServiceGenericTool.Tests
         [Fact]
         public void aCodePageThatDoesNotExistSendsNothing()
         {
-            fMainForm form = invokeAdd();
+            fMainForm form = invokeAddAndShowHTTPTab();
             form.numHTTPCodePage.Value = 1;
 
             string message = TestSupport.catchMessage(() => form.btnHTTPSend.PerformClick());

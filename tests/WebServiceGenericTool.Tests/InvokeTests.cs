@@ -13,11 +13,7 @@ namespace WebServiceGenericTool.Tests
         public void addReturnsTheSumAndTracesTheCall()
         {
             fMainForm form = TestSupport.startForm();
-            ListMethodInfo add = TestSupport.selectSampleMethod(form, "Add");
-            TestSupport.setValue(add, TestSupport.node(add, "a"), "3");
-            TestSupport.setValue(add, TestSupport.node(add, "b"), "5");
-
-            form.toolStripButtonInvoke.PerformClick();
+            ListMethodInfo add = TestSupport.invokeAdd(form);
 
             Assert.Equal("AddResult : 8", add.treeDataOutputTree.Nodes[0].Text);
             Assert.Contains("<a>3</a>", File.ReadAllText(TraceExtension.InputFile));

@@ -56,6 +56,18 @@ namespace WebServiceGenericTool.Tests
         }
 
         /// <summary>
+        /// Selects the sample service's Add, types 3 and 5 into its parameters and invokes it.
+        /// </summary>
+        public static ListMethodInfo invokeAdd(fMainForm form)
+        {
+            ListMethodInfo add = selectSampleMethod(form, "Add");
+            setValue(add, node(add, "a"), "3");
+            setValue(add, node(add, "b"), "5");
+            form.toolStripButtonInvoke.PerformClick();
+            return add;
+        }
+
+        /// <summary>
         /// The node reached through the titles given, from the tree's top.
         /// </summary>
         public static WebServTreeNode node(ListMethodInfo item, params string[] titles)
