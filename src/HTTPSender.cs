@@ -55,10 +55,11 @@ namespace WebServiceGenericTool
                             throw new Exception("Codepage is not supported");
                         }
                         // A charset is added only when the caller has not set one. For example,
-                        // code page 1252 with "text/xml" gives "text/xml; charset=windows-1252".
+                        // code page 1252 with "text/xml" gives "text/xml; charset=windows-1252",
+                        // and 65001 gives "text/xml; charset=utf-8".
                         if (sContentType.IndexOf("charset=", StringComparison.OrdinalIgnoreCase) < 0)
                         {
-                            sContentType = String.Format("{0}; charset=windows-{1}",sContentType, encoding.CodePage);
+                            sContentType = String.Format("{0}; charset={1}",sContentType, encoding.WebName);
                             request.ContentType = sContentType;
                         }
                     }
@@ -76,8 +77,8 @@ namespace WebServiceGenericTool
 
                 // The body is encoded with the same code page that the charset names.
                 byte[] contentbuff = encoding.GetBytes(sMainContent);
+                using (Stream stream = request.GetRequestStream())
                 {
-                    Stream stream = request.GetRequestStream();
                     stream.Write(contentbuff,0,contentbuff.Length);
                     // The body must be written and the stream closed before GetResponse.
                     stream.Close();
@@ -129,7 +130,11 @@ namespace WebServiceGenericTool
                 catch (Exception ) { }
                 txtOutputBox.Text = sb.ToString();
             }
-            catch (Exception ) { }
+            catch (Exception e)
+            {
+                // A missing reply (null) has its error shown by the caller.
+                Helper.displayError(e, typeof(NullReferenceException));
+            }
             finally
             {
                 if (tWebSReader != null)

@@ -1,5 +1,8 @@
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using WebServiceGenericTool;
 using Xunit;
@@ -45,6 +48,31 @@ namespace WebServiceGenericTool.Tests
             Assert.NotNull(message);
             Assert.Equal("", form.txtHTTPOutput.Text);
             Assert.Empty(form.treeHTTPOutput.Nodes);
+        }
+
+        [Fact]
+        public void aCodePageIsNamedByItsOwnCharset()
+        {
+            fMainForm form = invokeAddAndShowHTTPTab();
+            TcpListener freePort = new TcpListener(IPAddress.Loopback, 0);
+            freePort.Start();
+            string url = "http://127.0.0.1:" + ((IPEndPoint)freePort.LocalEndpoint).Port + "/";
+            freePort.Stop();
+            HttpListener listener = new HttpListener();
+            listener.Prefixes.Add(url);
+            listener.Start();
+            Task<string> received = listener.GetContextAsync().ContinueWith(t =>
+            {
+                t.Result.Response.Close();
+                return t.Result.Request.ContentType;
+            });
+            form.txtHTTPUrl.Text = url;
+            form.numHTTPCodePage.Value = 65001;
+
+            form.btnHTTPSend.PerformClick();
+
+            listener.Stop();
+            Assert.Equal("text/xml; charset=utf-8", received.Result);
         }
 
         private static TreeNode[] flatten(TreeNodeCollection nodes)
