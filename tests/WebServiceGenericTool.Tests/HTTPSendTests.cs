@@ -53,7 +53,8 @@ namespace WebServiceGenericTool.Tests
         [Fact]
         public void aCodePageIsNamedByItsOwnCharset()
         {
-            fMainForm form = invokeAddAndShowHTTPTab();
+            fMainForm form = TestSupport.startForm();
+            form.tabControlMain.SelectedTab = form.tabHTTP;
             TcpListener freePort = new TcpListener(IPAddress.Loopback, 0);
             freePort.Start();
             string url = "http://127.0.0.1:" + ((IPEndPoint)freePort.LocalEndpoint).Port + "/";
