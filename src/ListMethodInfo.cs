@@ -54,9 +54,6 @@ namespace WebServiceGenericTool {
             this.webBrowserOutput = new WebBrowser();
             this.tabDataOutputTab = new System.Windows.Forms.TabPage();
             this.treeDataOutputTree = new System.Windows.Forms.TreeView();
-            // The tree built on the previous line is discarded here; only this second instance is
-            // configured and added to the tab.
-            this.treeDataOutputTree = new System.Windows.Forms.TreeView();
             this.treeDataOutputTree.Dock = System.Windows.Forms.DockStyle.Fill;
             this.treeDataOutputTree.Location = new System.Drawing.Point(3, 3);
             this.treeDataOutputTree.Name = "treeDataOutputTree";
