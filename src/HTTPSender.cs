@@ -172,8 +172,7 @@ namespace WebServiceGenericTool
         {
             foreach (XmlNode node in pNode.ChildNodes)
             {
-                XmlNodeType type = node.NodeType;
-                switch (type)
+                switch (node.NodeType)
                 {
                     case XmlNodeType.Element:
                         // The child count is added only for two or more child nodes, text and
