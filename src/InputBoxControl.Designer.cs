@@ -149,7 +149,7 @@ namespace WebServiceGenericTool
 
         private TextBox txtInputTextBox;
         private Label lblLable;
-        private ListBox comboEnumList = new ListBox();
+        private ListBox listBoxEnumNames = new ListBox();
         private ToolStrip toolStrip1;
         private ToolStripLabel toolStripLabel;
         private ToolStripSeparator toolStripSeparator1;

@@ -13,11 +13,11 @@ namespace WebServiceGenericTool
         public InputBoxControl()
         {
             InitializeComponent();
-            comboEnumList.Location = txtInputTextBox.Location;
-            comboEnumList.BorderStyle = txtInputTextBox.BorderStyle;
-            comboEnumList.Anchor = txtInputTextBox.Anchor;
-            comboEnumList.Size = txtInputTextBox.Size;
-            this.Controls.Add(comboEnumList);
+            listBoxEnumNames.Location = txtInputTextBox.Location;
+            listBoxEnumNames.BorderStyle = txtInputTextBox.BorderStyle;
+            listBoxEnumNames.Anchor = txtInputTextBox.Anchor;
+            listBoxEnumNames.Size = txtInputTextBox.Size;
+            this.Controls.Add(listBoxEnumNames);
             // Needed because onValueChanged sets the back colour's alpha to 50, which a control
             // without transparent back colour support rejects.
             this.SetStyle(ControlStyles.Selectable | ControlStyles.SupportsTransparentBackColor , true);
@@ -25,7 +25,7 @@ namespace WebServiceGenericTool
             this.Leave += new EventHandler(onValueChanged);
             this.txtInputTextBox.TextChanged += new EventHandler(txtInputTextBox_TextChanged);
             // Picking an enum name counts as an edit, just like typing.
-            this.comboEnumList.SelectedIndexChanged += new EventHandler(txtInputTextBox_TextChanged);
+            this.listBoxEnumNames.SelectedIndexChanged += new EventHandler(txtInputTextBox_TextChanged);
             this.timer1.Tick += new EventHandler(timer1_Tick);
             // timer1_Tick hides the control on the fifth one-second tick, about five seconds after
             // a save.
@@ -37,26 +37,26 @@ namespace WebServiceGenericTool
         {
             if (selectedNode.ValueType != null && selectedNode.ValueType.IsEnum)
             {
-                comboEnumList.Items.Clear();
+                listBoxEnumNames.Items.Clear();
                 if (this.Controls.Contains(txtInputTextBox))
                 {
                     this.Controls.Remove(txtInputTextBox);
                 }
-                if (!this.Controls.Contains(comboEnumList))
+                if (!this.Controls.Contains(listBoxEnumNames))
                 {
-                    this.Controls.Add(comboEnumList);
+                    this.Controls.Add(listBoxEnumNames);
                 }
                 // Set while the list is filled, so the programmatic SelectedIndex change does not
                 // flag an edit.
                 _updatingIndex = true;
                 foreach (string str in System.Enum.GetNames(selectedNode.ValueType))
                 {
-                    int idx = comboEnumList.Items.Add(str);
+                    int idx = listBoxEnumNames.Items.Add(str);
                     // Matched by name; a value whose text is none of the names leaves nothing
                     // selected.
                     if (selectedNode.Value != null && selectedNode.Value.ToString() == str)
                     {
-                        comboEnumList.SelectedIndex = idx;
+                        listBoxEnumNames.SelectedIndex = idx;
                     }
                 }
                 _updatingIndex = false;
@@ -67,9 +67,9 @@ namespace WebServiceGenericTool
                 {
                     this.Controls.Add(txtInputTextBox);
                 }
-                if (this.Controls.Contains(comboEnumList))
+                if (this.Controls.Contains(listBoxEnumNames))
                 {
-                    this.Controls.Remove(comboEnumList);
+                    this.Controls.Remove(listBoxEnumNames);
                 }
 
             }
@@ -123,7 +123,7 @@ namespace WebServiceGenericTool
         {
             get
             {
-                return txtInputTextBox.Focused || lblLable.Focused || comboEnumList.Focused;
+                return txtInputTextBox.Focused || lblLable.Focused || listBoxEnumNames.Focused;
             }
         }
 
@@ -135,7 +135,7 @@ namespace WebServiceGenericTool
                 // Reads whichever editor showContent left in Controls.
                 return this.Controls.Contains(txtInputTextBox) ?
                     txtInputTextBox.Text :
-                    comboEnumList.Text;
+                    listBoxEnumNames.Text;
             }
             set
             {
